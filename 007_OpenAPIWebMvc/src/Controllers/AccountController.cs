@@ -1,7 +1,6 @@
 using System;
 using System.Web.Mvc;
 using OpenAPI.Model.OAuth;
-using OpenAPI.Model.UM;
 using OpenAPI.Model.Comm;
 using OpenAPI.BLL.OAuth;
 using System.Configuration;

@@ -5,10 +5,8 @@ using System.Web.Mvc;
 using System.Web.SessionState;
 
 using OpenAPI.BLL.OAuth;
-using OpenAPI.Model.DataBase;
 using OpenAPI.Model.Comm;
 using OpenAPI.Model.OAuth;
-using OpenAPI.Model.Manager;
 using OpenAPI.Web.Mvc.Helper;
 using Utility;
 using OpenAPI.Web.Mvc.Filter;

@@ -10,6 +10,8 @@ using Utility;
 using OpenAPI.Model.Comm;
 using OpenAPI.Model.OAuth;
 using OpenAPI.BLL.OAuth;
+using OpenAPI.BLL.API;
+using OpenAPI.Model.API;
 using OpenAPI.Web;
 using OpenAPI.Web.Mvc;
 using OpenAPI.Web.Mvc.Helper;
@@ -215,7 +217,7 @@ namespace OpenAPI.Web.Mvc.Controllers
             }
             else
             {
-                flag = DocumentManager.Add(document,ref error);
+                flag = DocumentManager.Add(document, out error);
 
                 if (flag)
                 {
@@ -311,7 +313,7 @@ namespace OpenAPI.Web.Mvc.Controllers
             }
             else
             {
-                flag = DocumentManager.Modify(document, ref error);
+                flag = DocumentManager.Modify(document, out error);
 
                 if (flag)
                 {
@@ -380,7 +382,7 @@ namespace OpenAPI.Web.Mvc.Controllers
             }            
             else
             {
-                flag = DocumentManager.Delete(cd, ref error);
+                flag = DocumentManager.Delete(cd, out error);
 
                 if (flag)
                 {

@@ -6,6 +6,8 @@ using System.Web.Mvc;
 using OpenAPI.Model.Comm;
 using OpenAPI.Model.OAuth;
 using OpenAPI.BLL.OAuth;
+using OpenAPI.BLL.API;
+using OpenAPI.Model.API;
 using OpenAPI.Web.Mvc.Filter;
 using Utility;
 
@@ -732,7 +734,7 @@ namespace OpenAPI.Web.Mvc.Controllers
             IList<MethodInfo> allMethods = MethodManager.GetMethods("");
             ViewData["Methods"] = allMethods;
 
-            IList<MethodInLevelInfo> selectedMethods = MethodManager.GetMethodsInConsumerLevel(CONSUMER_LEVEL);
+            IList<MethodInLevelInfo> selectedMethods = ConsumerManager.GetMethodsInConsumerLevel(CONSUMER_LEVEL);
             ViewData["SelectedMethods"] = selectedMethods;
 
             return View(consumerLevelInfo);
@@ -759,7 +761,7 @@ namespace OpenAPI.Web.Mvc.Controllers
             }
             else
             {
-                isok = MethodManager.SaveMethodsToConsumerLevel(CONSUMER_LEVEL, strMethods, out error);
+                isok = ConsumerManager.SaveMethodsToConsumerLevel(CONSUMER_LEVEL, strMethods, out error);
                 if (isok)
                 {
                     error = null;

@@ -6,6 +6,7 @@ using Utility;
 using OpenAPI;
 using OpenAPI.IDAL;
 using OpenAPI.BLL.OAuth;
+using OpenAPI.BLL.API;
 using OpenAPI.Model.Comm;
 using OpenAPI.Model.OAuth;
 using System.Collections.Generic;
@@ -62,7 +63,7 @@ namespace OpenAPI.Web.Mvc.Helper
             ArrayList list = new ArrayList();
 
             foreach (var item 
-                in OpenAPI.BLL.OAuth.MethodManager.GetUnSignArguments(method))
+                in OpenAPI.BLL.API.MethodManager.GetUnSignArguments(method))
             {
                 list.Add(new ArgumentInfo(item.ARGUMENT_NAME.ToLower(), item.ARGUMENT_VALUE));
             }

@@ -6,8 +6,9 @@ using OpenAPI.Model.OAuth;
 using OpenAPI.Model.Comm;
 using OpenAPI.IDAL.OAuth;
 using System.Data.SqlClient;
+using System.Data.Common;
 
-namespace OpenAPI.OAuthDAL.OAuth
+namespace OpenAPI.SQLServerDAL.OAuth
 {
     /// <summary>
     /// Data-access class for OAuth client applications, their access levels and request tokens;
@@ -702,5 +703,63 @@ namespace OpenAPI.OAuthDAL.OAuth
             }
             return ack;
         }
+
+        #region 设置可以访问的方法
+        public IList<MethodInLevelInfo> GetMethodsInConsumerLevel(string consumer_level)
+        {
+            OAuthDataContext db = GetNewInstance();
+            // No ordering is applied; rows come back in whatever order the database returns them.
+            IList<MethodInLevelInfo> lst = (from m in db.MethodInLevelInfos where m.CONSUMER_LEVEL == consumer_level select m).ToList();
+            return lst;
+        }
+
+        public bool SaveMethodsToConsumerLevel(string consumer_level, string[] arr_method, out ErrorType error)
+        {
+            bool ret = false;
+            error = null;
+            OAuthDataContext db = GetNewInstance();
+            DbTransaction trans = null;
+            // The connection is opened by hand so that the query, the deletes and the inserts all
+            // run on the one connection the transaction is bound to.
+            db.Connection.Open();
+            trans = db.Connection.BeginTransaction();
+            db.Transaction = trans;
+            try
+            {
+                // The level's assignment is replaced wholesale: every existing row is deleted,
+                // then one row per entry of arr_method is inserted, all in one SubmitChanges under
+                // the transaction. An empty array leaves the level with no methods. A null array
+                // throws inside the try, which reports Database Error and rolls back. A name
+                // repeated in the array is queued twice; if the store rejects the duplicate, the
+                // whole save rolls back and the old assignment stays.
+                IList<MethodInLevelInfo> lst_del = (from m in db.MethodInLevelInfos where m.CONSUMER_LEVEL == consumer_level select m).ToList();
+                db.MethodInLevelInfos.DeleteAllOnSubmit(lst_del);
+
+                IList<MethodInLevelInfo> lst_new = new List<MethodInLevelInfo>();
+                foreach(string m in arr_method) {
+                    MethodInLevelInfo mi = new MethodInLevelInfo();
+                    mi.CONSUMER_LEVEL = consumer_level;
+                    mi.API_METHOD = m;
+                    lst_new.Add(mi);
+                }
+                db.MethodInLevelInfos.InsertAllOnSubmit(lst_new);
+                db.SubmitChanges();
+                ret = true;
+                error = null;
+            }
+            catch
+            {
+                ret = false;
+                error = Error.NewError("", "Database Error");
+            }
+            // Commit happens only when SubmitChanges finished without throwing; any failure rolls
+            // back both the deletions and the inserts.
+            if (ret) db.Transaction.Commit();
+            else db.Transaction.Rollback();
+            db.Connection.Close();
+            return ret;
+        }
+
+        #endregion
     }
 }
