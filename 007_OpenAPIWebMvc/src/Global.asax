@@ -1,0 +1,1 @@
+<%@ Application Codebehind="Global.asax.cs" Inherits="OpenAPI.Web.Mvc.MvcApplication" Language="C#" %>
