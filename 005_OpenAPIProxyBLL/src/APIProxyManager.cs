@@ -224,6 +224,47 @@ namespace OpenAPI.ProxyBLL
         {
             StringBuilder strMsg = new StringBuilder();
 
+            ResultInfo resultInfo = new ResultInfo();
+            ErrorType error = null;
+
+            string consumerKey = GetArgumentValue(unSignArgumets, "oauth_consumer_key");
+            string aouthToken = GetArgumentValue(unSignArgumets, "oauth_token");
+            string tokenSecret = ConsumerManager.GetOAuthTokenSecret(consumerKey, aouthToken, out error);
+
+            AuthorizeTokenInfo resultToken = ConsumerManager.ExchangeAccessToken(aouthToken, tokenSecret);
+
+            if (resultToken != null)
+            {
+                //返回成功的结果                
+                ArrayList arraylist = new ArrayList();
+                arraylist.Add(resultToken);
+
+                resultInfo.FLAG = true;
+                resultInfo.CODE = "";
+                resultInfo.DESC = "ok";
+                resultInfo.DATA = arraylist;
+            }
+            else
+            {
+                //返回错误结果                
+                error = Error.INVALID_EXPIRED_TOKEN;
+                resultInfo.FLAG = false;
+                resultInfo.CODE = error.ERROR_CODE;
+                resultInfo.DESC = error.ERROR_MESSAGE;
+                resultInfo.DATA = null;
+            }
+
+            strMsg.AppendLine("<?xml version=\"1.0\" encoding=\"utf-8\" ?> ");
+            strMsg.AppendLine("<rsp method=\"" + method + "\" flag=\"" + resultInfo.FLAG + "\" code=\"" + resultInfo.CODE + "\"  desc=\"" + resultInfo.DESC + "\" >");
+            strMsg.AppendLine("<data>");
+            if (resultInfo.DATA != null)
+            {
+                strMsg.AppendLine("<token>" + ((AuthorizeTokenInfo)resultInfo.DATA[0]).OAUTH_TOKEN + "</token>");
+                strMsg.AppendLine("<token_secret>" + ((AuthorizeTokenInfo)resultInfo.DATA[0]).OAUTH_TOKEN_SECRET + "</token_secret>");
+            }
+            strMsg.AppendLine("</data>");
+            strMsg.AppendLine("</rsp>");
+
             return strMsg;
         }
         #endregion

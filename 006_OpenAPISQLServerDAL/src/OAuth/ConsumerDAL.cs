@@ -7,6 +7,7 @@ using OpenAPI.Model.Comm;
 using OpenAPI.IDAL.OAuth;
 using System.Data.SqlClient;
 using System.Data.Common;
+using Utility;
 
 namespace OpenAPI.SQLServerDAL.OAuth
 {
@@ -529,6 +530,19 @@ namespace OpenAPI.SQLServerDAL.OAuth
         public AuthorizeTokenInfo ExchangeAccessToken(string oauth_token, string oauth_token_secret)
         {
             AuthorizeTokenInfo token = null;
+            using (OAuthDataContext odc = GetNewInstance())
+            {
+                // Only an authorized token (status 1) is swapped; it keeps status 1 under a new
+                // token and secret, authorized from now.
+                token = odc.AuthorizeTokenInfos.SingleOrDefault(t => t.OAUTH_TOKEN == oauth_token && t.OAUTH_TOKEN_SECRET == oauth_token_secret && t.OAUTH_TOKEN_STATUS == 1);
+                if (token != null)
+                {
+                    token.OAUTH_TOKEN = StringHelper.GetMd5String(StringHelper.GetGuidString());
+                    token.OAUTH_TOKEN_SECRET = StringHelper.GetMd5String(StringHelper.GetGuidString());
+                    token.OAUTH_TOKEN_AUTHORIZE_TIMESTAMP = GetTimeStemp();
+                    odc.SubmitChanges();
+                }
+            }
             return token;
         }
         #endregion
