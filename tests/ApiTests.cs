@@ -190,7 +190,7 @@ namespace OpenAPI.Tests
             HttpContext.Current.Session["USER_TYPE"] = "Consumer";
             HttpContext.Current.Session["USER_NAME"] = "API consumer";
             Assert.Equal("请求URL不能空", TestSite.Json(TestSite.Invoke(new APIController(), "AjaxSubmitRequest")).DESC);
-            var session = TestSite.Request("POST", "", "request_url=file%3A%2F%2F%2Fetc%2Fpasswd");
+            TestSite.Request("POST", "", "request_url=file%3A%2F%2F%2Fetc%2Fpasswd");
             HttpContext.Current.Session["USER_TYPE"] = "Consumer";
             HttpContext.Current.Session["USER_NAME"] = "API consumer";
             Assert.Equal("请求URL无效", TestSite.Json(TestSite.Invoke(new APIController(), "AjaxSubmitRequest")).DESC);
