@@ -52,7 +52,7 @@ namespace OpenAPI.Tests
             ConsumerManager.ConsumerRegister(c, out error);
             ConsumerManager.ConsumerRegister(new ConsumerInfo { OAUTH_CONSUMER_KEY = "apikey2", OAUTH_CONSUMER_SECRET = "apisecret2", CONSUMER_REQUEST_URL = "r", CONSUMER_CALLBACK_URL = "c", CONSUMER_NAME = "API consumer 2", CONSUMER_EMAIL = "e", CONSUMER_LEVEL = "apilevel", CONSUMER_STATUS = 1 }, out error);
 
-            UserManager.Register(new UserInfo { USER_ID = "uid-api", LOGIN_ID = "bob", LOGIN_PWD = "pw", NICK_NAME = "Bob", EMAIL = "bob@b", STATUS = 1 }, out error);
+            UserManager.Register(new UserInfo { USER_ID = "uid-api", LOGIN_ID = "bob", LOGIN_PWD = "pw", NICK_NAME = "Bob & Co", EMAIL = "bob@b", STATUS = 1 }, out error);
             long now = StringHelper.GetTimeStemp();
             UserManager.RequestToken(new UserTokenInfo { USER_ID = "uid-api", USER_TOKEN = "bobtoken", USER_TOKEN_SECRET = "bobsecret", USER_TOKEN_STATUS = 0, USER_TOKEN_TIMESTAMP = now }, out error);
             UserManager.AuthorizeToken(new UserTokenInfo { USER_ID = "uid-api", USER_TOKEN = "bobtoken", USER_TOKEN_SECRET = "bobsecret", USER_TOKEN_TIMESTAMP = now }, out error);
@@ -117,14 +117,14 @@ namespace OpenAPI.Tests
             Assert.Equal("bobtoken", Value(userToken, "user_token"));
             Assert.Equal("bobsecret", Value(userToken, "user_token_secret"));
             XElement userInfo = Rest("openapi.openid.sso.getuserinfo", secret, unsigned, new[] { "u_id=uid-api", "u_token=bobtoken" });
-            Assert.Equal("Bob", Value(userInfo, "nick_name"));
+            Assert.Equal("Bob & Co", Value(userInfo, "nick_name"));
             Assert.Equal("bob@b", Value(userInfo, "email"));
 
             XElement exchanged = Rest("openapi.oauth.exchangeaccesstoken", secret, unsigned, new[] { "oauth_timestamp=1" });
             Assert.True(exchanged.Attribute("flag").Value == "True", exchanged.ToString());
             string access = Value(exchanged, "token"), accessSecret = Value(exchanged, "token_secret");
             Assert.NotEqual(token, access);
-            Assert.Equal("Bob", Value(Rest("openapi.openid.sso.getuserinfo", accessSecret, new[] { "oauth_consumer_key=apikey", "oauth_token=" + access }, new[] { "u_id=uid-api", "u_token=bobtoken" }), "nick_name"));
+            Assert.Equal("Bob & Co", Value(Rest("openapi.openid.sso.getuserinfo", accessSecret, new[] { "oauth_consumer_key=apikey", "oauth_token=" + access }, new[] { "u_id=uid-api", "u_token=bobtoken" }), "nick_name"));
             Assert.Equal("Invalid / expired Token", Rest("openapi.oauth.exchangeaccesstoken", secret, unsigned, new[] { "oauth_timestamp=1" }).Attribute("desc").Value);
         }
 
@@ -139,6 +139,8 @@ namespace OpenAPI.Tests
             XElement requested = RequestToken("apikey2", "apisecret2");
             string token = Value(requested, "token"), secret = Value(requested, "token_secret");
             string[] unsigned = { "oauth_consumer_key=apikey2", "oauth_token=" + token };
+            // a signed value with a plus and a percent sign
+            Assert.Equal("True", Rest("openapi.oauth.requesttoken", "apisecret2", new[] { "oauth_consumer_key=apikey2" }, new[] { "oauth_timestamp=" + StringHelper.GetTimeStemp(), "oauth_nonce=a+b%" }).Attribute("flag").Value);
             // a token not yet authorized
             Assert.Equal("Invalid oauth token/secret", Rest("openapi.openid.sso.getusertoken", secret, unsigned, new[] { "u_id=uid-api" }).Attribute("desc").Value);
             // a method outside the consumer's level
@@ -191,6 +193,11 @@ namespace OpenAPI.Tests
             HttpContext.Current.Session["USER_NAME"] = "API consumer";
             Assert.Equal("请求URL不能空", TestSite.Json(TestSite.Invoke(new APIController(), "AjaxSubmitRequest")).DESC);
             TestSite.Request("POST", "", "request_url=file%3A%2F%2F%2Fetc%2Fpasswd");
+            HttpContext.Current.Session["USER_TYPE"] = "Consumer";
+            HttpContext.Current.Session["USER_NAME"] = "API consumer";
+            Assert.Equal("请求URL无效", TestSite.Json(TestSite.Invoke(new APIController(), "AjaxSubmitRequest")).DESC);
+            // only this site's API/Rest (API_URL) is fetched
+            TestSite.Request("POST", "", "request_url=http%3A%2F%2F127.0.0.1%3A9%2Frsp.xml");
             HttpContext.Current.Session["USER_TYPE"] = "Consumer";
             HttpContext.Current.Session["USER_NAME"] = "API consumer";
             Assert.Equal("请求URL无效", TestSite.Json(TestSite.Invoke(new APIController(), "AjaxSubmitRequest")).DESC);

@@ -82,6 +82,7 @@ namespace OpenAPI.Tests
             // the used_yn filter, and the order by METHOD_ORDER
             Assert.Contains(MethodManager.GetMethods("Y"), m => m.METHOD_NAME == "data.m1");
             Assert.DoesNotContain(MethodManager.GetMethods("Y"), m => m.METHOD_NAME == "data.m2");
+            Assert.Contains(MethodManager.GetMethods("A"), m => m.METHOD_NAME == "data.m2");
             var mine = MethodManager.GetMethods("").Where(m => m.CATEGORY_CD == "dc").Select(m => m.METHOD_NAME).ToList();
             Assert.Equal(new[] { "data.m1", "data.m2" }, mine);
 
@@ -163,6 +164,9 @@ namespace OpenAPI.Tests
             AuthorizeTokenInfo first = ConsumerManager.RequestToken(c.OAUTH_CONSUMER_KEY, Token(c, "t1", now - 3000, 0), out error);
             Assert.Equal("t1", first.OAUTH_TOKEN);
             Assert.Equal(0, first.OAUTH_TOKEN_STATUS);
+            // a request dated before the stored one is refused
+            Assert.Null(ConsumerManager.RequestToken(c.OAUTH_CONSUMER_KEY, Token(c, "t0", now - 3100, 0), out error));
+            Assert.Equal("40105", error.ERROR_CODE);
 
             // a new request within the request window keeps the token
             Assert.Equal("t1", ConsumerManager.RequestToken(c.OAUTH_CONSUMER_KEY, Token(c, "t2", now - 2500, 0), out error).OAUTH_TOKEN);

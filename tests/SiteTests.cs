@@ -50,7 +50,7 @@ namespace OpenAPI.Tests
         /// <summary>
         /// Asks for the captcha image in this session and answers with the code it drew.
         /// </summary>
-        private static string LogOn(string user, string password, bool manager)
+        private static string LogOn(string user, string password, bool manager, string query = "")
         {
             var session = TestSite.Request("GET", "", "");
             AccountController account = new AccountController();
@@ -59,7 +59,7 @@ namespace OpenAPI.Tests
             Assert.Equal("image/png", HttpContext.Current.Response.ContentType);
             string code = (string)HttpContext.Current.Session["ValidateCode"];
 
-            TestSite.Request("POST", "", "txtUSER_ID=" + user + "&txtPASSWORD=" + password + "&txtAUTH_CODE=" + code.ToUpper()
+            TestSite.Request("POST", query, "txtUSER_ID=" + user + "&txtPASSWORD=" + password + "&txtAUTH_CODE=" + code.ToUpper()
                 + (manager ? "&chkMANAGER=true&chkMANAGER=false" : "&chkMANAGER=false"), session);
             ActionResult result = TestSite.Invoke(new AccountController(), "LogOn");
             ViewResult view = result as ViewResult;
@@ -69,13 +69,15 @@ namespace OpenAPI.Tests
         [Fact]
         public void LogOnAndOff()
         {
-            Assert.Null(LogOn("admin", "admin", true));
+            Assert.Null(LogOn("admin", "admin", true, "ReturnUrl=http%3a%2f%2fother.example%2f"));
             Assert.Equal("Manager", HttpContext.Current.Session["USER_TYPE"]);
+            Assert.Equal("/", HttpContext.Current.Response.RedirectLocation);
 
             ErrorType error;
             ConsumerInfo c = new ConsumerInfo { OAUTH_CONSUMER_KEY = "logonkey", OAUTH_CONSUMER_SECRET = "logonsecret", CONSUMER_REQUEST_URL = "r", CONSUMER_CALLBACK_URL = "c", CONSUMER_NAME = "Logon consumer", CONSUMER_EMAIL = "e", CONSUMER_LEVEL = "x", CONSUMER_STATUS = 1 };
             Assert.True(ConsumerManager.ConsumerRegister(c, out error));
-            Assert.Null(LogOn("logonkey", "logonsecret", false));
+            Assert.Null(LogOn("logonkey", "logonsecret", false, "ReturnUrl=%2fAPI%2fTest"));
+            Assert.Equal("/API/Test", HttpContext.Current.Response.RedirectLocation);
             Assert.Equal("Consumer", HttpContext.Current.Session["USER_TYPE"]);
             Assert.Equal("Logon consumer", HttpContext.Current.Session["USER_NAME"]);
 
@@ -99,6 +101,12 @@ namespace OpenAPI.Tests
             TestSite.Request("POST", "", "txtUSER_ID=admin&txtPASSWORD=admin&txtAUTH_CODE=abce&chkMANAGER=true", session);
             Assert.Equal("Error: Validate Code输入不正确", TestSite.Describe(TestSite.Invoke(new AccountController(), "LogOn")));
             Assert.Null(HttpContext.Current.Session["USER_NAME"]);
+            // a code serves one attempt
+            HttpContext.Current.Session["ValidateCode"] = "abcd";
+            TestSite.Request("POST", "", "txtUSER_ID=admin&txtPASSWORD=wrong&txtAUTH_CODE=abcd&chkMANAGER=true", session);
+            Assert.Equal("Error: User Name、Password不正确", TestSite.Describe(TestSite.Invoke(new AccountController(), "LogOn")));
+            TestSite.Request("POST", "", "txtUSER_ID=admin&txtPASSWORD=admin&txtAUTH_CODE=abcd&chkMANAGER=true", session);
+            Assert.Equal("Error: Validate Code输入不正确", TestSite.Describe(TestSite.Invoke(new AccountController(), "LogOn")));
 
             // manager pages answer 401 to no session and to a consumer session
             TestSite.Request("GET", "", "");

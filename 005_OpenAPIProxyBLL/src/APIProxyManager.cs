@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using System.Collections;
+using System.Security;
 using System.Security.Cryptography;
 
 using OpenAPI.Model.Comm;
@@ -306,8 +307,8 @@ namespace OpenAPI.ProxyBLL
             {
                 //返回错误结果                
                 resultInfo.FLAG = false;
-                resultInfo.CODE = "";
-                resultInfo.DESC = (error == null ? "Can not find data" : error.ERROR_CODE);
+                resultInfo.CODE = (error == null ? "" : error.ERROR_CODE);
+                resultInfo.DESC = (error == null ? "Can not find data" : error.ERROR_MESSAGE);
                 resultInfo.DATA = null;
             }
 
@@ -376,9 +377,9 @@ namespace OpenAPI.ProxyBLL
                 foreach (VUserInfo info in resultInfo.DATA)
                 {
                     strMsg.AppendLine("<user>");
-                    strMsg.AppendLine("<user_id>" + info.USER_ID + "</user_id>");
-                    strMsg.AppendLine("<nick_name>" + info.NICK_NAME + "</nick_name>");
-                    strMsg.AppendLine("<email>" + info.EMAIL + "</email>");
+                    strMsg.AppendLine("<user_id>" + SecurityElement.Escape(info.USER_ID) + "</user_id>");
+                    strMsg.AppendLine("<nick_name>" + SecurityElement.Escape(info.NICK_NAME) + "</nick_name>");
+                    strMsg.AppendLine("<email>" + SecurityElement.Escape(info.EMAIL) + "</email>");
                     strMsg.AppendLine("</user>");
                 }
             }

@@ -52,11 +52,11 @@ namespace Utility
         }
 
         /// <summary>
-        /// Seconds since 1970-01-01, counted as APIHelper.GetTimeStemp counts them.
+        /// Seconds since 1970-01-01 UTC, counted as APIHelper.GetTimeStemp counts them.
         /// </summary>
         public static long GetTimeStemp()
         {
-            return (long)(DateTime.Now - Convert.ToDateTime("1970-01-01")).TotalSeconds;
+            return (long)(DateTime.UtcNow - Convert.ToDateTime("1970-01-01")).TotalSeconds;
         }
     }
 }

@@ -1,7 +1,6 @@
 using System.Data.SqlClient; 
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 using OpenAPI.DALFactory;
 using OpenAPI.IDAL;
 using OpenAPI.Model;

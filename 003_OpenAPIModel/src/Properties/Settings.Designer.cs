@@ -16,7 +16,7 @@ namespace OpenAPI.Model.Properties {
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("Data Source=db-host.example\\sqlexpress;Initial Catalog=OpenAPI;Persist Security Info=Tru" +
-            "e;User ID=sa;Password=<password>")]
+            "e;Integrated Security=True")]
         [global::System.Configuration.SpecialSettingAttribute(global::System.Configuration.SpecialSetting.ConnectionString)]
         public string OpenAPIConnectionString {
             get {
@@ -27,7 +27,7 @@ namespace OpenAPI.Model.Properties {
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("Data Source=db-host.example\\sqlexpress;Initial Catalog=OpenAPI;Persist Security Info" +
-            "=True;User ID=sa;Password=<password>")]
+            "=True;Integrated Security=True")]
         [global::System.Configuration.SpecialSettingAttribute(global::System.Configuration.SpecialSetting.ConnectionString)]
         public string OpenAPIConnectionString1 {
             get {
@@ -37,8 +37,8 @@ namespace OpenAPI.Model.Properties {
         
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("Data Source=.\\sqlexpress;Initial Catalog=OpenAPI;Persist Security Info=True;Use" +
-            "r ID=sa;Password=<password>")]
+        [global::System.Configuration.DefaultSettingValueAttribute("Data Source=.\\sqlexpress;Initial Catalog=OpenAPI;Persist Security Info=True;" +
+            "Integrated Security=True")]
         [global::System.Configuration.SpecialSettingAttribute(global::System.Configuration.SpecialSetting.ConnectionString)]
         public string OpenAPIConnectionString2 {
             get {

@@ -332,10 +332,10 @@ namespace OpenAPI.SQLServerDAL.API
             // All methods are loaded into memory first; the status filter and ordering then run in
             // memory, not in SQL.
             IList<MethodInfo> result = ado.MethodInfos.Select(m => m).ToList();
-            // A null or empty status returns every method; any other value keeps only rows whose
-            // USED_YN text equals it exactly, so "A" or a lowercase "y" matches nothing unless
-            // stored that way.
-            if (!string.IsNullOrEmpty(used_yn))
+            // A null or empty status, or "A", returns every method; any other value keeps only rows
+            // whose USED_YN text equals it exactly, so a lowercase "y" matches nothing unless stored
+            // that way.
+            if (!string.IsNullOrEmpty(used_yn) && used_yn != "A")
             {
                 result = result.Where(m => m.USED_YN.ToString() == used_yn).ToList();
             }

@@ -306,10 +306,9 @@ namespace OpenAPI.SQLServerDAL.OAuth
         /// <returns></returns>
         private long GetTimeStemp()
         {
-            // Seconds since 1970-01-01 counted from local time, not UTC; stored timestamps
-            // compared against this value must use the same basis or the difference shifts by the
-            // UTC offset.
-            return (long)(DateTime.Now - Convert.ToDateTime("1970-01-01")).TotalSeconds; 
+            // Seconds since 1970-01-01 UTC, the basis of the request timestamps stored with the
+            // token.
+            return (long)(DateTime.UtcNow - Convert.ToDateTime("1970-01-01")).TotalSeconds; 
         }
 
         /// <summary>
@@ -327,8 +326,8 @@ namespace OpenAPI.SQLServerDAL.OAuth
                 if (consumerInfo != null)
                 {
                     // SingleOrDefault throws if more than one token row has this consumer key, so
-                    // each consumer holds at most one token row, which every branch below updates
-                    // in place.
+                    // each consumer holds at most one token row, which the branches below update in
+                    // place.
                     token = odc.AuthorizeTokenInfos.SingleOrDefault(t => t.OAUTH_CONSUMER_KEY == oauth_consumer_key);                    
                     try
                     {
@@ -362,20 +361,12 @@ namespace OpenAPI.SQLServerDAL.OAuth
                             }
                             else
                             {
-                                // A request timestamp older than the stored one also replaces the
-                                // token, so an earlier-dated request always wins over the stored
-                                // row.
+                                // A request timestamp older than the stored one is stale or
+                                // replayed: it is refused and the stored token is kept.
                                 if (newToken.OAUTH_TOKEN_REQUEST_TIMESTAMP < token.OAUTH_TOKEN_REQUEST_TIMESTAMP)
                                 {
-                                    token.OAUTH_CONSUMER_KEY = newToken.OAUTH_CONSUMER_KEY;
-                                    token.OAUTH_TOKEN = newToken.OAUTH_TOKEN;
-                                    token.OAUTH_TOKEN_SECRET = newToken.OAUTH_TOKEN_SECRET;
-                                    token.OAUTH_TOKEN_STATUS = newToken.OAUTH_TOKEN_STATUS;
-                                    token.OAUTH_TOKEN_REQUEST_TIMESTAMP = newToken.OAUTH_TOKEN_REQUEST_TIMESTAMP;
-                                    token.OAUTH_TOKEN_AUTHORIZE_TIMESTAMP = newToken.OAUTH_TOKEN_AUTHORIZE_TIMESTAMP;
-                                    token.OAUTH_NONCE = newToken.OAUTH_NONCE;
-                                    odc.SubmitChanges();
-                                    error = null;
+                                    token = null;
+                                    error = Error.INVALID_USED_NONCE;
                                 }
                                 else if (newToken.OAUTH_TOKEN_REQUEST_TIMESTAMP - token.OAUTH_TOKEN_REQUEST_TIMESTAMP > requestTimeout)
                                 {

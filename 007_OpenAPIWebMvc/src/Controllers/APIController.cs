@@ -231,7 +231,8 @@ namespace OpenAPI.Web.Mvc.Controllers
                 result.DATA = null;
             }
             else if (!Uri.TryCreate(xmlURL, UriKind.Absolute, out requestUri)
-                || (requestUri.Scheme != Uri.UriSchemeHttp && requestUri.Scheme != Uri.UriSchemeHttps))
+                || (requestUri.Scheme != Uri.UriSchemeHttp && requestUri.Scheme != Uri.UriSchemeHttps)
+                || requestUri.GetLeftPart(UriPartial.Path) != new Uri(ConfigurationManager.AppSettings["API_URL"]).GetLeftPart(UriPartial.Path))
             {
                 result.FLAG = false;
                 result.CODE = "";

@@ -35,7 +35,10 @@ namespace OpenAPI.Web.Mvc.Controllers
             {
                 throw new Exception("Validate Code不能空");
             }
-            if (Session["ValidateCode"].ToString().Trim() != txtAUTH_CODE.Trim())
+            // A code serves one attempt: it is dropped before it is compared.
+            String validateCode = Convert.ToString(Session["ValidateCode"]);
+            Session.Remove("ValidateCode");
+            if (validateCode.Trim() != txtAUTH_CODE.Trim())
             {
                 throw new Exception("Validate Code输入不正确");
             }
@@ -81,7 +84,7 @@ namespace OpenAPI.Web.Mvc.Controllers
 
 
                 String returl = Utility.StringHelper.GetQuery("ReturnUrl");
-                if (String.IsNullOrEmpty(returl))
+                if (String.IsNullOrEmpty(returl) || !Url.IsLocalUrl(returl))
                 {
                     returl = "/";
                 }

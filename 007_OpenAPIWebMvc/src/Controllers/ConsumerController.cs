@@ -63,6 +63,10 @@ namespace OpenAPI.Web.Mvc.Controllers
             // alone only gives the key.
             string secret = ConsumerManager.GetOAuthConsumerSecret(key, out error);
             ConsumerInfo consumer = ConsumerManager.GetConsumer(key, secret);
+            if (consumer == null)
+            {
+                throw new Exception(error.ERROR_MESSAGE);
+            }
 
             IList<ConsumerLevelInfo> levelAll = ConsumerManager.GetConsumerLevels();
             ConsumerLevelInfo level = new ConsumerLevelInfo();
@@ -72,8 +76,7 @@ namespace OpenAPI.Web.Mvc.Controllers
             // Same blank first entry as on the register page. A stored tier is still preselected
             // below, so the blank shows only when the consumer's tier matches no listed code.
             levelAll.Insert(0, level);
-            // The consumer's current tier is preselected. This dereferences consumer without a
-            // null check, so the id must resolve to a stored consumer.
+            // The consumer's current tier is preselected.
             ViewData["Levels"] = new SelectList(levelAll, "CONSUMER_LEVEL", "CONSUMER_LEVEL_NAME", consumer.CONSUMER_LEVEL);
 
             return View(consumer);

@@ -83,14 +83,14 @@ namespace OpenAPI.Web.Mvc.Helper
             {
                 secret =
                     ConsumerManager.GetOAuthConsumerSecret
-                    (HttpContext.Current.Request["oauth_consumer_key"].ToString(), out error);
+                    (StringHelper.GetRequest("oauth_consumer_key"), out error);
             }
             else if (key == "oauth_token")
             {
                 secret = 
                     ConsumerManager.GetOAuthTokenSecret
-                    (HttpContext.Current.Request["oauth_consumer_key"].ToString(),
-                     HttpContext.Current.Request["oauth_token"].ToString(),                     
+                    (StringHelper.GetRequest("oauth_consumer_key"),
+                     StringHelper.GetRequest("oauth_token"),                     
                      out error);
             }
             else
@@ -143,7 +143,7 @@ namespace OpenAPI.Web.Mvc.Helper
 
                 try
                 {
-                    arguments.Add(new ArgumentInfo(ai.Name, HttpUtility.UrlDecode(HttpContext.Current.Request[ai.Name].ToString())));
+                    arguments.Add(new ArgumentInfo(ai.Name, HttpContext.Current.Request[ai.Name].ToString()));
                 }
                 catch
                 {
@@ -212,7 +212,7 @@ namespace OpenAPI.Web.Mvc.Helper
 
         public static long GetTimeStemp()
         {
-            return (long)(DateTime.Now - Convert.ToDateTime("1970-01-01")).TotalSeconds;
+            return (long)(DateTime.UtcNow - Convert.ToDateTime("1970-01-01")).TotalSeconds;
         }
 
         public static string GetUrl(string method,ArrayList unSignArguments, ArrayList arguments, string secret)
