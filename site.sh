@@ -5,7 +5,7 @@
 set -e
 top=$(cd "$(dirname "$0")" && pwd)
 run="$top/run"
-site="$top/007_OpenAPIWebMvc/src"
+site="$top/OpenAPI.Web.Mvc"
 
 stop() {
   for p in nginx fastcgi; do
@@ -26,13 +26,13 @@ case "${1:-start}" in
     fcgi=$((port + 1))
     stop
     mkdir -p "$run" "$site/App_Data"
-    dotnet build "$top/007_OpenAPIWebMvc/OpenAPI.Web.Mvc.csproj" -nologo -v q
-    [ -f "$site/App_Data/OpenAPI.sdf" ] || sqlite3 "$site/App_Data/OpenAPI.sdf" < "$top/003_OpenAPIModel/db/OpenAPI.sql"
+    dotnet build "$top/OpenAPI.Web.Mvc/OpenAPI.Web.Mvc.csproj" -nologo -v q
+    [ -f "$site/App_Data/OpenAPI.sdf" ] || sqlite3 "$site/App_Data/OpenAPI.sdf" < "$top/OpenAPI.Model/db/OpenAPI.sql"
     cd "$site"
     nohup fastcgi-mono-server4 /applications=/:"$site" /socket=tcp:127.0.0.1:$fcgi > "$run/fastcgi.log" 2>&1 &
     echo $! > "$run/fastcgi.pid"
     sed -e "s|@RUN@|$run|g" -e "s|@SITE@|$site|g" -e "s|@PORT@|$port|g" -e "s|@FCGI_PORT@|$fcgi|g" \
-      "$top/007_OpenAPIWebMvc/nginx.conf" > "$run/nginx.conf"
+      "$top/nginx.conf" > "$run/nginx.conf"
     nginx -e "$run/nginx-error.log" -c "$run/nginx.conf"
     echo "OpenAPI: http://127.0.0.1:$port/"
     ;;

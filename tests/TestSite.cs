@@ -33,7 +33,7 @@ namespace OpenAPI.Tests
                 con.Open();
                 using (SqliteCommand cmd = con.CreateCommand())
                 {
-                    cmd.CommandText = File.ReadAllText(Path.Combine(Root, "003_OpenAPIModel/db/OpenAPI.sql"));
+                    cmd.CommandText = File.ReadAllText(Path.Combine(Root, "OpenAPI.Model/db/OpenAPI.sql"));
                     cmd.ExecuteNonQuery();
                 }
             }
