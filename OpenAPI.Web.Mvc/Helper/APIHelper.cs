@@ -335,8 +335,7 @@ namespace OpenAPI.Web.Mvc.Helper
 
         private static OpenAPI.IDAL.IAPIProxy CreateAPIProxy()
         {
-            string _factory = "";
-            return (OpenAPI.IDAL.IAPIProxy)ReflectServiceLocator.LocateObject("ProxyBLL", _factory + "APIProxyManager");
+            return (OpenAPI.IDAL.IAPIProxy)ReflectServiceLocator.LocateObject("ProxyBLL", "APIProxyManager");
         }
 
        
